@@ -72,7 +72,7 @@ namespace mySpellingGenie
                 _oData = new CWrapperData();
                 _oData.DbDatasourceType = "ACCESS";
                 filePath = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase);
-                filePath = filePath.Replace(@"file:\", "");
+                filePath = filePath.Replace(@"file:\", "").Replace("file:", "");
                 _oData.DbServerName = filePath;
                 _oData.DbPassword = "DB_PASSWORD_PLACEHOLDER";
                 _oData.DbDatabaseName = _DbFileName;
@@ -1116,6 +1116,7 @@ namespace mySpellingGenie
                         WordReviewedCount = lDataRowData[0].ToString();
                         break;
                     }
+                    WordReviewedCount = wordReviewedCount.ToString();
 
                 }
                 return "True";
