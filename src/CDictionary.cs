@@ -897,8 +897,8 @@ namespace mySpellingGenie
 
         /// <summary>
         /// "Start" records the time. Any other value reports the time elapsed since then.
-        /// ProcessingTime uses the Seconds and Milliseconds parts of the span, so 1.25 s gives "1
-        /// seconds. (250 mSecs)" and 65.1 s gives "5 seconds. (100 mSecs)".
+        /// ProcessingTime uses the whole seconds and the Milliseconds part of the span, so 1.25 s
+        /// gives "1 seconds. (250 mSecs)" and 65.1 s gives "65 seconds. (100 mSecs)".
         /// </summary>
         private static void ComputeProcessingTime(string pType)
         {
@@ -913,7 +913,7 @@ namespace mySpellingGenie
 
             TimeSpan timeSpent = oEndTime - oStartTime;
 
-            int iSec = (int)timeSpent.Seconds;
+            int iSec = (int)timeSpent.TotalSeconds;
 
             ProcessingTime = iSec.ToString() + " seconds. (" + timeSpent.Milliseconds.ToString() + " mSecs)";
         }

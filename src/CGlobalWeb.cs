@@ -103,11 +103,10 @@ namespace mySpellingGenie
 
                     if (positionStart > -1)
                     {
-                        // Cuts from one character past the match, so each marker's first character
-                        // is dropped and the rest of it stays in the text. Each piece of
-                        // pDataStart, split on '|', is searched for in what the previous piece
-                        // left, so the order of the pieces matters.
-                        webPageOutput = source.Substring(positionStart + 1).Replace("&nbsp;", "");
+                        // Cuts right after the whole matched piece. Each piece of pDataStart,
+                        // split on '|', is searched for in what the previous piece left, so the
+                        // order of the pieces matters.
+                        webPageOutput = source.Substring(positionStart + strData.Length).Replace("&nbsp;", "");
                     }
                     else
                     {
