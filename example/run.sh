@@ -9,5 +9,5 @@ dotnet build example/Example.csproj -v q -nologo
 mono stubs/WebServer/bin/Debug/net48/WebServer.exe $PORT > /dev/null &
 SERVER=$!
 trap 'kill $SERVER' EXIT
-sleep 1
+for i in $(seq 50); do (exec 3<>/dev/tcp/127.0.0.1/$PORT) 2>/dev/null && break; sleep 0.2; done
 http_proxy=http://127.0.0.1:$PORT xvfb-run -a mono example/bin/Debug/net48/Example.exe "$@"
