@@ -619,8 +619,8 @@ namespace mySpellingGenie
                 strData = CGlobalWeb.webPageOutput;
                 LogMessage("CDictionary", "GetWordDefinitionFromGoogle", strStatus, "Info", "HTML Substring = " + strData);
 
-                // Each "<li" row is one sense. Only rows whose span text is not empty are
-                // numbered, so the numbering has no gaps.
+                // Each "<li" row is one sense. Only rows whose span text is found and not empty
+                // are numbered, so the numbering has no gaps.
                 strResult = CGlobalWeb.ParseHtml_MultipleRowsGet("<li", strData);
                 if (strResult == "True")
                 {
@@ -637,7 +637,7 @@ namespace mySpellingGenie
                             // inside the list item.
                             strResult = CGlobalWeb.GetSubstring_FromStartEnd("dct-em|dct-tt|>", strData, "</span>");
                             CGlobalWeb.webPageOutput = CGlobalWeb.webPageOutput.Replace("&nbsp;", "").Trim();
-                            if (CGlobalWeb.webPageOutput != "")
+                            if (strResult == "True" && CGlobalWeb.webPageOutput != "")
                             {
                                 intResCounter++;
                                 // Emphasis tags are removed, but other inline tags are kept as
@@ -659,9 +659,10 @@ namespace mySpellingGenie
                 LogMessage("CDictionary", "GetWordDefinitionFromGoogle", strStatus, "Info", "Parsing String End: " + AudioGoogleParseStringEnd);
 
                 strResult = CGlobalWeb.GetSubstring_FromStartEnd(AudioGoogleParseStringStart, HtmlSubstring, AudioGoogleParseStringEnd);
-                // strResult is not checked here. Quotes are stripped because the end marker is a
-                // quote as well.
-                AudioWavUrl = CGlobalWeb.webPageOutput.Replace("\"", "");
+                // Assigned only on success, so on no match AudioWavUrl stays empty. Quotes are
+                // stripped because the end marker is a quote as well.
+                if (strResult == "True")
+                    AudioWavUrl = CGlobalWeb.webPageOutput.Replace("\"", "");
                 LogMessage("CDictionary", "GetWordDefinitionFromGoogle", strStatus, "Info", strStatus + ": " + AudioWavUrl);
                 LogMessage("CDictionary", "GetWordDefinitionFromGoogle", strStatus, "End", "Done.");
 
@@ -795,8 +796,8 @@ namespace mySpellingGenie
                 else if (pProvider == "Dictionary")
                     WebAddress = WebAddressDefault;
 
-                // WordLookup is appended without encoding. Validation has already excluded spaces.
-                CGlobalWeb.webPageUrl = WebAddress + WordLookup;
+                // WordLookup is appended encoded. Validation has already excluded spaces.
+                CGlobalWeb.webPageUrl = WebAddress + Uri.EscapeDataString(WordLookup);
 
                 LogMessage("CDictionary", strStatus, strTask, "Begin", "Fetching Website Html.....Word: " + WordLookup);
                 LogMessage("CDictionary", strStatus, "URL", "Info", "URL: " + CGlobalWeb.webPageUrl);

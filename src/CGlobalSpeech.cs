@@ -91,8 +91,9 @@ namespace mySpellingGenie
         {
             try
             {
-                // Clearing the field leaves SpeechObj null, so later calls to speak or cancel
-                // return an exception message until it is created again.
+                // The synthesizer is disposed and the field cleared, so later calls to speak or
+                // cancel return an exception message until it is created again.
+                SpeechObj?.Dispose();
                 SpeechObj = null;
                 return "True";
             }

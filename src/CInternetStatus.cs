@@ -74,6 +74,7 @@ namespace mySpellingGenie {
                     DebugString = DebugString + DateTime.Now + "; e.Result = True" + Environment.NewLine;
                  }
                 else {
+                   oResponse.Close();
                    e.Result = false;
                    DebugString = DebugString + DateTime.Now + "; e.Result = False; StatusCode: " + oResponse.StatusCode.ToString() + Environment.NewLine;
                    // -- try alternate provider sites

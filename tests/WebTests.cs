@@ -27,6 +27,10 @@ namespace Spelling.Tests
                 return null;
             if (word == "nomarkers" || pUrl.AbsolutePath == "/")
                 return "<html><body>front page</body></html>";
+            if (word == "bare")
+                return "<span>Dictionary</span><span>bare</span><span></span><span></span><span class=\"dct-tp\">/bare-pron/</span><object></object>"
+                     + "<ul><li><span class=\"dct-em\">adj</span><ul><li class=\"dct-em\">see also</li><li class=\"dct-em\"><span class=\"dct-tt\">only sense</span></li></ul></li></ul>"
+                     + "<h3>Usage examples</h3><ul></ul><i class=\"dscl-glb\">";
             if (pUrl.Host == "dictionary.reference.com")
                 return "<h2 class=\"w\">" + word + "</h2><i audio=\"http://a/" + word + ".mp3\"></i>Show Spelled [<span class=\"p\">" + word + "-pron</span>]"
                      + "<b>Show IPA</b><div class=\"body\"><span class=\"dnindex\"></span><div class=\"dndata\">first <em>sense</em> of " + word + "</div>"
@@ -72,6 +76,14 @@ namespace Spelling.Tests
             Assert.Equal("cat-syn, other, ", CDictionary.WordSynonyms);
             Assert.Equal("http://a/cat.mp3", CDictionary.AudioWavUrl);
             Assert.Equal("1. a cat here" + Environment.NewLine + "2. another" + Environment.NewLine, CDictionary.UsageExamples);
+        }
+
+        [Fact]
+        public void Google_PageWithoutAudioLinkOrRowSpanLeavesThemOut()
+        {
+            Assert.Equal("True", LookUp("Google", "bare"));
+            Assert.Equal("", CDictionary.AudioWavUrl);
+            Assert.Equal("1. only sense" + Environment.NewLine, CDictionary.WordMeanings);
         }
 
         [Fact]

@@ -18,7 +18,7 @@ namespace System.Speech.Synthesis
         public VoiceInfo VoiceInfo { get; internal set; }
     }
 
-    public class SpeechSynthesizer
+    public class SpeechSynthesizer : IDisposable
     {
         private static readonly string[] _VoiceNames = { "Stand-in Voice" };
         private string _Voice = _VoiceNames[0];
@@ -57,6 +57,11 @@ namespace System.Speech.Synthesis
         public void SpeakAsyncCancelAll()
         {
             State = SynthesizerState.Ready;
+        }
+
+        // The stand-in holds no audio device, so there is nothing to release.
+        public void Dispose()
+        {
         }
     }
 }
