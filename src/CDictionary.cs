@@ -619,8 +619,8 @@ namespace mySpellingGenie
                 strData = CGlobalWeb.webPageOutput;
                 LogMessage("CDictionary", "GetWordDefinitionFromGoogle", strStatus, "Info", "HTML Substring = " + strData);
 
-                // Each "<li" row is one sense. Only rows whose span text is found and not empty
-                // are numbered, so the numbering has no gaps.
+                // Each "<li" row is one sense. Only rows whose span text is not empty are
+                // numbered, so the numbering has no gaps.
                 strResult = CGlobalWeb.ParseHtml_MultipleRowsGet("<li", strData);
                 if (strResult == "True")
                 {
